@@ -28,6 +28,7 @@ public class AutoTransparent : MonoBehaviour
     void Start()
     {
         myRenderer = GetComponent<Renderer>();
+        GetRenderers();
 
         // Runs every 0.05 s, first after m_FallOff seconds.
         InvokeRepeating("CheckTransparency", m_FallOff, 0.05f);

@@ -9,13 +9,8 @@ using UnityEngine;
 [RequireComponent(typeof(AudioSource))]
 [RequireComponent(typeof(AudioFader))]
 [RequireComponent(typeof(Rigidbody))]
-public class Dragon : MonoBehaviour
+public class Dragon : Runner
 {
-  /// <summary>
-  /// Eased towards 1 while moving and towards 0 when idle, so speed ramps up and down instead of
-  /// snapping.
-  /// </summary>
-  public float SpeedModifier;
   public bool Controllable;
   public ControlMethod Controls;
   public Vector3 CurrentDirection;
@@ -27,7 +22,6 @@ public class Dragon : MonoBehaviour
   [SerializeField] private Transform killPoint;
 
   //  Common
-  public float Speed = 10.0f;
   private float animBlendSpeed = 2f;
 
   //  Non-controllable

@@ -181,6 +181,7 @@ public class MainMenuManager : MonoBehaviour
 
     public void RestorePurchase()
     {
+        GameObject.Find("Store Manager").GetComponent<UnityIAP>().RestorePurchases();
     }
 
     public void BeginGame ()

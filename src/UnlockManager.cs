@@ -90,6 +90,7 @@ public class UnlockManager : MonoBehaviour
         // The menu offset is local to the spawn point, so the parent is set first.
         model.transform.parent = spawnPoint.transform;
         model.transform.localPosition = model.GetComponent<AvatarCustomiser>().MenuSpawn;
+        avatar = model.GetComponent<AvatarCustomiser>();
         // The preview avatar's AudioSource is turned off so it plays no sound in the menu.
         model.GetComponent<AudioSource>().enabled = false;
 

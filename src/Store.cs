@@ -1,0 +1,9 @@
+/// <summary>
+/// The store whose page the splash ad opens.
+/// </summary>
+public enum Store
+{
+    Google,
+    Amazon,
+    IOS
+}
