@@ -330,7 +330,12 @@ public static class Scenes
         Image imageReward = Make("Image Reward", panelReward).AddComponent<Image>();
         Button("Button Claim", panelReward);
 
-        WheelOfFortune wheel = Make("Wheel").AddComponent<WheelOfFortune>().With("segments", (Reward[])Enum.GetValues(typeof(Reward)));
+        Reward[] segments =
+        {
+            Reward.GEM5, Reward.HAT_PARTY_RED, Reward.GEM10, Reward.HAT_PARTY_GREEN, Reward.GEM25, Reward.HAT_PARTY_BLUE,
+            Reward.GEM5, Reward.HAT_CAP_RED, Reward.GEM50, Reward.HAT_CAP_GREEN, Reward.GEM10, Reward.HAT_CAP_BLUE, Reward.GEM100
+        };
+        WheelOfFortune wheel = Make("Wheel").AddComponent<WheelOfFortune>().With("segments", segments);
 
         Make("Wheel Manager").AddComponent<WheelManager>().With(
             "panelWheel", panelWheel, "panelReward", panelReward, "imageReward", imageReward, "audioPrize", Clip("prize"),

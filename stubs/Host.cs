@@ -28,6 +28,7 @@ namespace StandIn
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private const double Epsilon = 1e-6;
+        private const double FrameTime = 0.02;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Timer> timers = new List<Timer>();
@@ -146,7 +147,7 @@ namespace StandIn
 
         public static void Wait(float seconds)
         {
-            Step((int)Math.Round(seconds / Time.deltaTime));
+            Step((int)Math.Round(seconds / FrameTime));
         }
 
         public static void Step(int frames = 1)
@@ -164,7 +165,7 @@ namespace StandIn
         private static void Frame()
         {
             frame++;
-            time += Time.deltaTime;
+            time += FrameTime;
 
             StartAll();
             List<Component> live = Live().ToList();
@@ -392,6 +393,7 @@ namespace StandIn
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             List<(Component, Component)> pairs = new List<(Component, Component)>();
             GameObject copy = CopyTree(original, null, map, pairs);
+            copy.name = original.name + "(Clone)";
 
             foreach ((Component from, Component to) in pairs)
             {
