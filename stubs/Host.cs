@@ -134,12 +134,6 @@ namespace StandIn
 
             sceneName = name;
             build();
-
-            foreach (GameObject go in objects.Where(go => go.transform.parent == null).ToList())
-            {
-                Wake(go);
-            }
-
             StartAll();
         }
 
@@ -198,15 +192,12 @@ namespace StandIn
         /// </summary>
         private static void StartAll()
         {
-            List<Component> live = Live().ToList();
-
-            foreach (Component component in live.Where(c => !c.awoken))
+            foreach (GameObject go in objects.Where(go => go.transform.parent == null).ToList())
             {
-                component.awoken = true;
-                Send(component, "Awake");
+                Wake(go);
             }
 
-            foreach (MonoBehaviour behaviour in live.OfType<MonoBehaviour>())
+            foreach (MonoBehaviour behaviour in Live().OfType<MonoBehaviour>().ToList())
             {
                 if (!behaviour.started && Runs(behaviour))
                 {
