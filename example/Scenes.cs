@@ -1,7 +1,8 @@
 // The scenes and assets that the Unity editor would hold, built in code from blank placeholders: the
 // objects that the scripts find by name or tag, with the inspector fields that they read set. Sizes
-// and places are chosen so that the jobs happen: the dragons fly at height 10, their colliders and
-// kill points reach the houses and villagers below, and a house stands before each start.
+// and places are chosen so that the jobs happen: the town's ground is at height 10, where the dragons
+// fly, so their colliders and kill points reach the villagers beside them and the houses ahead, and a
+// house stands before each start.
 using System;
 using StandIn;
 using TMPro;
@@ -248,44 +249,44 @@ public static class Scenes
         explosionManager.fire = fire;
         explosionManager.audioFire = Clip("fire crackle", 3f);
 
-        Box(Make("Ground"), new Vector3(0f, -0.5f, 0f), new Vector3(300f, 1f, 300f));
+        Box(Make("Ground", null, 0f, 10f), new Vector3(0f, -0.5f, 0f), new Vector3(300f, 1f, 300f));
 
         // A town of houses on a grid with streets between; each start has a house 12 ahead along z.
         for (int column = 0; column < 8; column++)
         {
             for (int row = 0; row < 5; row++)
             {
-                GameObject house = Make("House " + column + "-" + row, null, -70f + 20f * column, 5f, -40f + 20f * row, "Destructible");
+                GameObject house = Make("House " + column + "-" + row, null, -70f + 20f * column, 10f, -40f + 20f * row, "Destructible");
                 house.AddComponent<Destructible>();
-                Box(house, Vector3.zero, new Vector3(6f, 10f, 6f));
+                Box(house, new Vector3(0f, 5f, 0f), new Vector3(6f, 10f, 6f));
             }
         }
 
         for (int i = 0; i < 6; i++)
         {
-            Make("Spawn Point " + i, null, -50f + 60f * (i % 3) - 20f * (i / 3), 0f, i < 3 ? -52f : 28f, "SpawnPointPlayer");
-            Make("Waypoint " + i, null, -60f + 24f * i, 0f, i % 2 == 0 ? -10f : 30f, "Waypoint");
+            Make("Spawn Point " + i, null, -50f + 60f * (i % 3) - 20f * (i / 3), 10f, i < 3 ? -52f : 28f, "SpawnPointPlayer");
+            Make("Waypoint " + i, null, -60f + 24f * i, 10f, i % 2 == 0 ? -10f : 30f, "Waypoint");
         }
 
         for (int i = 0; i < 12; i++)
         {
-            Make("Villager Spawn " + i, null, -60f + 20f * (i % 7), 0f, i < 7 ? -30f : 10f, "SpawnPointFollower");
+            Make("Villager Spawn " + i, null, -60f + 20f * (i % 7), 10f, i < 7 ? -30f : 10f, "SpawnPointFollower");
         }
 
         // Stands between the camera and a dragon at the first start.
-        GameObject tree = Make("Tree", null, -50f, 10f, -57f, "SeeThrough");
+        GameObject tree = Make("Tree", null, -50f, 20f, -57f, "SeeThrough");
         tree.layer = 8;
         tree.AddComponent<Renderer>().material = new Material(standard);
         Box(tree, Vector3.zero, new Vector3(4f, 20f, 4f));
         Make("Leaves", tree, 0f, 8f).AddComponent<Renderer>().material = new Material(standard);
         tree.AddComponent<AutoTransparent>();
 
-        GameObject player = Dragon("Player", true, teamColours[0]);
-        Dragon("Dragon Blue", false, teamColours[1]);
-        Dragon("Dragon Green", false, teamColours[2]);
-        Dragon("Dragon Yellow", false, teamColours[3]);
+        GameObject player = Dragon("Player", true);
+        Dragon("Dragon Blue", false);
+        Dragon("Dragon Green", false);
+        Dragon("Dragon Yellow", false);
 
-        GameObject camera = Make("Main Camera", null, 0f, 30f, 0f, "MainCamera");
+        GameObject camera = Make("Main Camera", null, 0f, 40f, 0f, "MainCamera");
         camera.AddComponent<Camera>();
         camera.AddComponent<FollowPlayer>().With("offSet", new Vector3(0f, 0f, -25f));
         camera.AddComponent<FOVZoom>();
@@ -301,16 +302,15 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A dragon: its collider reaches the villagers below, its kill point the house ahead.
+    /// A dragon: its collider reaches the villagers beside it, its kill point the house ahead.
     /// </summary>
-    private static GameObject Dragon(string name, bool controllable, Color teamColour)
+    private static GameObject Dragon(string name, bool controllable)
     {
         GameObject go = Make(name, null, 0f, 0f, 0f, "Runner");
-        Dragon dragon = go.AddComponent<Dragon>().With("killPoint", Make(name + " Kill Point", go, 0f, -8f, 12f).transform);
+        Dragon dragon = go.AddComponent<Dragon>().With("killPoint", Make(name + " Kill Point", go, 0f, 0f, 12f).transform);
         dragon.Controllable = controllable;
-        dragon.TeamColour = teamColour;
         go.GetComponent<AudioSource>().clip = Clip("fire breath");
-        Box(go, new Vector3(0f, -5f, 0f), new Vector3(4f, 12f, 4f));
+        Box(go, Vector3.zero, new Vector3(4f, 4f, 4f));
         return go;
     }
 

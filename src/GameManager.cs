@@ -30,6 +30,10 @@ public class GameManager : MonoBehaviour
   private void Start()
   {
     unlockManager = GameObject.Find("Unlock Manager").GetComponent<UnlockManager>();
+    AssignTeamColours();
+    AssignModelColours();
+    AssignHats();
+    AssignDecorations();
     uiManager = GameObject.Find("UI Manager").GetComponent<UIManager>();
     player = GameObject.Find("Player").GetComponent<Dragon>();
 

@@ -1,5 +1,6 @@
 // Stands in for Unity's Animator: it keeps its triggers and floats, and runs the animation events that
-// the host gave a trigger's clip at their times after the trigger is set, by SendMessageUpwards.
+// the host gave a trigger's clip at their times after the trigger is set, by SendMessageUpwards. A new
+// trigger leaves the clip that was playing, so that clip's events still ahead are dropped.
 using System.Collections.Generic;
 using StandIn;
 
@@ -16,6 +17,7 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             triggers.Add(name);
+            Host.timers.RemoveAll(t => ReferenceEquals(t.owner, this));
 
             foreach ((string trigger, float time, string method) in events)
             {

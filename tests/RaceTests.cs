@@ -29,12 +29,16 @@ public class RaceTests : GameTest
     public void RaceStart_PlacesRunnersGivesAvatarsCountsDownAndSpawnsVillagers()
     {
         Set("Avatar", 3);
+        Set("Team Colour", 1);
         Do("load Game Scene");
         var spawns = GameObject.FindGameObjectsWithTag("SpawnPointPlayer").Select(s => (s.transform.position.x, s.transform.position.z)).ToList();
         GameObject[] runners = GameObject.FindGameObjectsWithTag("Runner");
         Assert.Equal(4, runners.Select(r => (r.transform.position.x, r.transform.position.z)).Where(spawns.Contains).Distinct().Count());
         Assert.Equal("Avatar3(Clone)", Find("Player").transform.GetChild(1).name);
         Assert.All(runners, r => Assert.StartsWith("Avatar", r.transform.GetChild(1).name));
+        Color[] colours = runners.Select(r => r.GetComponent<Runner>().TeamColour).ToArray();
+        Assert.Equal(Get<UnlockManager>("Unlock Manager").TeamColours[1], Player.TeamColour);
+        Assert.Equal(4, colours.Distinct().Count());
         Assert.Equal("120 SECS", Text("Label Time"));
         Do("wait 2.5");
         Assert.Equal(10, Villagers() + Villagers("Follower"));
@@ -108,6 +112,10 @@ public class RaceTests : GameTest
         Assert.True(Shown("Button Attack"));
         Do("click Game Manager Attack", "wait 0.3", "click Player ToggleAttack");
         Assert.False(Player.Attacking || flames.isPlaying);
+        Do("click Player ToggleAttack", "wait 2.4");
+        Assert.True(Player.Attacking && flames.isPlaying);
+        Do("wait 0.2");
+        Assert.False(Player.Attacking || flames.isPlaying);
     }
 
     [Fact]
@@ -152,6 +160,8 @@ public class RaceTests : GameTest
         Assert.Equal(3.3f, blue.Score, 3);
         Do("wait 2");
         Assert.NotEqual(start, blue.transform.position);
+        Do("wait 100");
+        Assert.All(GameObject.FindGameObjectsWithTag("Runner"), r => Assert.Equal(10f, r.transform.position.y));
     }
 
     [Fact]
@@ -247,6 +257,7 @@ public class RaceTests : GameTest
     [Fact]
     public void Villagers_WanderUntilARunnerTouchesThemThenFollowIt()
     {
+        Set("ControlMethod", (int)ControlMethod.KEYS);
         Do("load Game Scene", "wait 1.5");
         Follower villager = GameObject.FindObjectOfType<Follower>();
         Vector3 waypoint = GameObject.FindGameObjectsWithTag("Waypoint").Select(w => w.transform.position)
@@ -256,18 +267,23 @@ public class RaceTests : GameTest
         Assert.Equal(distance - 0.75f, Vector3.Distance(waypoint, villager.transform.position), 2);
 
         GameObject player = Find("Player");
-        player.transform.position = villager.transform.position + new Vector3(0f, 10f, 0f);
+
+        for (int i = 0; i < 500 && villager.Master == null; i++)
+        {
+            Vector3 way = villager.transform.position - player.transform.position;
+            Do("axis Horizontal " + way.x, "axis Vertical " + way.z, "wait 0.02");
+        }
+
         Do("wait 0.1");
         GameObject mark = villager.transform.GetChild(1).gameObject;
         Assert.Equal((player, "Follower", true), (villager.Master, villager.tag, mark.activeSelf));
         Assert.Equal(Player.TeamColour, mark.GetComponent<Renderer>().material.color);
         Assert.Equal(0f, Vector3.Distance((Camera.main.transform.position - mark.transform.position).normalized, mark.transform.rotation * Vector3.forward), 2);
         Assert.Contains("villager shout", Host.Sounds);
-        Assert.Equal(20f, villager.GetComponent<NavMeshAgent>().speed);
-        player.transform.position = villager.transform.position;
-        Do("wait 1");
+        Do("wait 1", "axis Horizontal 0", "axis Vertical 0", "wait 2");
         Assert.False(mark.activeSelf);
         Assert.True(villager.GetComponent<NavMeshAgent>().isStopped);
+        Assert.InRange(Vector3.Distance(villager.transform.position, player.transform.position), 1.5f, 2f);
     }
 
     [Fact]
