@@ -81,7 +81,7 @@ public class AutoTransparent : MonoBehaviour
         }            
 
         // Regardless, it will start to fade back into view after being blocked, using maths!
-        m_Transparency += (1.0f - m_TargetTransparancy) * Time.deltaTime / m_FallOff;
+        m_Transparency += (1.0f - m_TargetTransparancy) * 0.05f / m_FallOff;
 
         System.TimeSpan canBeVisible = System.DateTime.Now - lastInvisible;
 
@@ -127,7 +127,7 @@ public class AutoTransparent : MonoBehaviour
 
     private void BeVisible()
     {
-        if (!invisible)
+        if (invisible)
         {
             foreach (var rend in renderers)
             {

@@ -57,9 +57,9 @@ public class GameManager : MonoBehaviour
   {
     List<GameObject> playerSpawns = new List<GameObject>(GameObject.FindGameObjectsWithTag("SpawnPointPlayer"));
 
-    // The int Random.Range upper bound is exclusive, so Count - 1 never picks the last spawn
-    // point; each chosen point is removed so no two runners share one.
-    GameObject spawnPoint = playerSpawns[Random.Range(0, playerSpawns.Count - 1)];
+    // The int Random.Range upper bound is exclusive, so Count lets any spawn point be picked;
+    // each chosen point is removed so no two runners share one.
+    GameObject spawnPoint = playerSpawns[Random.Range(0, playerSpawns.Count)];
     GameObject.Find("Player").transform.position = spawnPoint.transform.position;
     playerSpawns.Remove(spawnPoint);
 
@@ -68,7 +68,7 @@ public class GameManager : MonoBehaviour
 
     foreach (GameObject runner in runners)
     {
-      spawnPoint = playerSpawns[Random.Range(0, playerSpawns.Count - 1)];
+      spawnPoint = playerSpawns[Random.Range(0, playerSpawns.Count)];
       runner.transform.position = spawnPoint.transform.position;
       playerSpawns.Remove(spawnPoint);
     }
@@ -102,7 +102,7 @@ public class GameManager : MonoBehaviour
 
       // Each colour is removed after use, so runners get distinct team colours while enough
       // remain.
-      Color thisColour = availableColours[Random.Range(0, availableColours.Count - 1)];
+      Color thisColour = availableColours[Random.Range(0, availableColours.Count)];
       runner.GetComponent<Runner>().SetTeamColour(thisColour);
       availableColours.Remove(thisColour);
     }
@@ -189,8 +189,10 @@ public class GameManager : MonoBehaviour
   private void Update()
   {
     //  Debug
-    if (Input.GetKeyDown(KeyCode.Q))
+    if (Input.GetKeyDown(KeyCode.Q) && SecondsLeft > 0)
     {
+      CancelInvoke("Tick");
+      SecondsLeft = 0;
       TimeUp();
     }
 
@@ -237,7 +239,7 @@ public class GameManager : MonoBehaviour
       // Fills up to MaxFollowers, at most 10 per call, e.g. 20 present with a cap of 26 queues 6.
       for (int i = 0; i < MaxFollowers - numFollowers && i < 10; i++)
       {
-        GameObject spawnPoint = followerSpawns[Random.Range(0, followerSpawns.Count - 1)];
+        GameObject spawnPoint = followerSpawns[Random.Range(0, followerSpawns.Count)];
         Vector3 spawnPosition = spawnPoint.transform.position;
         followerSpawns.Remove(spawnPoint);
 

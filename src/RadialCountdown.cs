@@ -32,9 +32,9 @@ public class RadialCountdown : MonoBehaviour
         }
         else
         {
-            // Once time passes the limit this fires on every frame until the object is disabled or
-            // destroyed.
+            // Once time passes the limit this fires once, then the countdown stops.
             notifyObject.SendMessage(notifyMethod);
+            enabled = false;
         }
     }
 }

@@ -190,6 +190,9 @@ public class RaceTests : GameTest
         Assert.True(Shown("Panel Game Over"));
         Assert.Equal(new[] { "SCORE: 25", "BEST: 25", "AVERAGE: 25", "YOU CAME 1ST!" }, GameOverLabels());
         Assert.Equal((1, 25f, 1), (Pref("TotalGames"), PlayerPrefs.GetFloat("TotalScore"), Pref("CanSpin")));
+        Do("key Q", "wait 121", "key Escape");
+        Assert.Equal(1, Pref("TotalGames"));
+        Assert.True(Shown("Panel Game Over"));
     }
 
     [Fact]
@@ -303,7 +306,7 @@ public class RaceTests : GameTest
         Get<AutoTransparent>("Tree").BeInvisible();
         Assert.False(leaves.enabled);
         Thread.Sleep(300);
-        Do("wait 0.2");
+        Do("wait 0.06");
         Assert.True(leaves.enabled);
     }
 
