@@ -83,7 +83,7 @@ public class Destructible : MonoBehaviour
         {
             onFire = true;
 
-            GameObject fireClone = Instantiate(explosionManager.fire, transform.position, Quaternion.Euler(new Vector3(-90, 0, 0))) as GameObject;
+            GameObject fireClone = Instantiate(explosionManager.fire, transform.position, Quaternion.Euler(new Vector3(-90, 0, 0)));
             // Parented so the fire moves with this object and is destroyed with it.
             fireClone.transform.parent = transform;
 

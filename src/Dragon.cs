@@ -160,7 +160,7 @@ public class Dragon : Runner
       // fire is already going.
       uiManager.UpdateScore(Score);
 
-      uiManager.GetComponent<UIManager>().UpdatePlace();
+      uiManager.UpdatePlace();
 
       if (Attacking && uiManager.ButtonAttack.activeSelf)
       {

@@ -32,6 +32,6 @@ public class ExplosionManager : MonoBehaviour
 
     public void MakeExplosion(Vector3 position, int explosionNumber)
     {
-        GameObject explosionClone = Instantiate(explosionParticles[explosionNumber], position, Quaternion.identity) as GameObject;
+        Instantiate(explosionParticles[explosionNumber], position, Quaternion.identity);
     }
 }
