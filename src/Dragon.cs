@@ -180,10 +180,9 @@ public class Dragon : Runner
       SpeedModifier = Mathf.Lerp(SpeedModifier, 1f, Time.deltaTime * animBlendSpeed);
       CurrentSpeed = Speed * SpeedModifier;
 
-      Vector3 target = nextWaypoint;
-      CurrentDirection = (target - transform.position).normalized;
+      CurrentDirection = (nextWaypoint - transform.position).normalized;
 
-      transform.LookAt(new Vector3(target.x, transform.position.y, target.z));
+      transform.LookAt(new Vector3(nextWaypoint.x, transform.position.y, nextWaypoint.z));
 
       if (distanceToTarget >= attackDistance)
       {
@@ -238,8 +237,6 @@ public class Dragon : Runner
       return;
     }
 
-    float speedModifier = 1f;
-
     Vector3 input = new Vector3(Input.GetAxisRaw("Horizontal"), 0f, Input.GetAxisRaw("Vertical"));
     input.Normalize();
 
@@ -260,9 +257,9 @@ public class Dragon : Runner
       if (Input.mousePosition.y <= Screen.height - (Screen.height / 4) && Physics.Raycast(ray, out hit, 1000f, layerMask))
       {
         SpeedModifier = Mathf.Lerp(SpeedModifier, 1f, Time.deltaTime * animBlendSpeed);
-        CurrentSpeed = Speed * SpeedModifier * speedModifier * attackModifier;
+        CurrentSpeed = Speed * SpeedModifier * attackModifier;
 
-        Vector3 destination = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+        Vector3 destination = hit.point;
         CurrentDirection = destination - transform.position;
         CurrentDirection = CurrentDirection.normalized;
         // y is zeroed after normalising, so a target above or below shortens the step rather than
@@ -279,7 +276,7 @@ public class Dragon : Runner
       CurrentDirection = input;
 
       SpeedModifier = Mathf.Lerp(SpeedModifier, 1f, Time.deltaTime * animBlendSpeed);
-      CurrentSpeed = Speed * SpeedModifier * speedModifier * attackModifier;
+      CurrentSpeed = Speed * SpeedModifier * attackModifier;
 
       myRigidBody.MovePosition(transform.position + CurrentDirection * CurrentSpeed * Time.deltaTime);
 
@@ -311,7 +308,7 @@ public class Dragon : Runner
             CurrentDirection = new Vector3(direction.x, 0f, direction.y);
 
             SpeedModifier = Mathf.Lerp(SpeedModifier, 1f, Time.deltaTime * animBlendSpeed);
-            CurrentSpeed = Speed * SpeedModifier * speedModifier * attackModifier;
+            CurrentSpeed = Speed * SpeedModifier * attackModifier;
 
             myRigidBody.MovePosition(transform.position + CurrentDirection * CurrentSpeed * Time.deltaTime);
 

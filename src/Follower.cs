@@ -97,8 +97,6 @@ public class Follower : MonoBehaviour
 
       float distanceToMaster = Vector3.Distance(transform.position, Master.transform.position);
 
-      Vector3 direction = Master.transform.position - transform.position;
-
       Vector3 destination = Master.transform.position;
 
       target = Master.transform.position;
@@ -150,9 +148,7 @@ public class Follower : MonoBehaviour
       maxSpeed = walkSpeed;
       animator.SetFloat("Speed", 0.2f);
 
-      var hitDestination = nextWaypoint;
-
-      myDestination = hitDestination;
+      myDestination = nextWaypoint;
     }
 
     if (canWalk != 0)
@@ -177,8 +173,6 @@ public class Follower : MonoBehaviour
     }
 
     Master = master;
-
-    Runner runner = master.GetComponent<Runner>();
 
     //  Set exclamation to the master's team colour
     exclamation.GetComponent<Renderer>().material.color = master.GetComponent<Runner>().TeamColour;

@@ -81,10 +81,8 @@ public class UnlockManager : MonoBehaviour
             spawnPoint.transform.GetChild(0).GetComponent<AvatarCustomiser>().KillMe();
         }
         
-        int avatarNumber = currentSelectedAvatar;
-
         GameObject model = Instantiate(
-            Resources.Load("Avatars/Avatar" + avatarNumber) as GameObject
+            Resources.Load("Avatars/Avatar" + currentSelectedAvatar) as GameObject
         );
 
         // The menu offset is local to the spawn point, so the parent is set first.

@@ -86,9 +86,7 @@ public class WheelManager : MonoBehaviour
         HideAllPanels();
         panelReward.SetActive(true);
 
-        Sprite rewardSprite = GetRewardSprite(reward);
-
-        imageReward.sprite = rewardSprite;
+        imageReward.sprite = GetRewardSprite(reward);
         GetComponent<AudioSource>().PlayOneShot(audioPrize);
     }
 
@@ -214,11 +212,9 @@ public class WheelManager : MonoBehaviour
     {
         // The path comes from the enum name, so Reward.GEM5 loads "Rewards/reward_gem5"; a missing
         // sprite gives null.
-        Sprite rewardSprite = Resources.Load(
+        return Resources.Load(
             "Rewards/reward_" + reward.ToString().ToLower(), typeof(Sprite)
         ) as Sprite;
-
-        return rewardSprite;
     }
 
     public void ShowWait()
