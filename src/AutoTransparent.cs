@@ -83,10 +83,10 @@ public class AutoTransparent : MonoBehaviour
         // Regardless, it will start to fade back into view after being blocked, using maths!
         m_Transparency += (1.0f - m_TargetTransparancy) * 0.05f / m_FallOff;
 
-        System.TimeSpan canBeVisible = System.DateTime.Now - lastInvisible;
+        System.TimeSpan sinceInvisible = System.DateTime.Now - lastInvisible;
 
         // Child renderers come back 250 ms after the last BeInvisible call.
-        if (canBeVisible.TotalMilliseconds >= 250.0d)
+        if (sinceInvisible.TotalMilliseconds >= 250.0d)
         {
             BeVisible();
         }

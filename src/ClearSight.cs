@@ -12,11 +12,11 @@ public class ClearSight : MonoBehaviour
     {
         float distance = Vector3.Distance(transform.position, target.position);
 
-        Vector3 ray = transform.position;
+        Vector3 origin = transform.position;
         Vector3 direction = target.position - transform.position;
 
         // The ray length is the camera-target distance, so objects behind the target are ignored.
-        RaycastHit[] hits = Physics.RaycastAll(ray, direction.normalized, distance);
+        RaycastHit[] hits = Physics.RaycastAll(origin, direction.normalized, distance);
         foreach (RaycastHit hit in hits)
         {
             if (hit.transform.gameObject.tag == "SeeThrough")
